@@ -1,0 +1,20 @@
+using System.Reflection;
+using System.Text;
+
+internal class Module1
+{
+	public static string DecodeString(string text, int key)
+	{
+		// Callers outside this assembly get null; each character is XORed with key.
+		if (Assembly.GetExecutingAssembly().FullName != Assembly.GetCallingAssembly().FullName)
+		{
+			return null;
+		}
+		StringBuilder stringBuilder = new StringBuilder();
+		for (int i = 0; i < text.Length; i++)
+		{
+			stringBuilder.Append((char)(text[i] ^ key));
+		}
+		return stringBuilder.ToString();
+	}
+}
