@@ -3,7 +3,7 @@ using System.Text;
 
 internal class Module1
 {
-	public static string DecodeString(string text, int key)
+	public static string SERT(string text, int key)
 	{
 		// Callers outside this assembly get null; each character is XORed with key.
 		if (Assembly.GetExecutingAssembly().FullName != Assembly.GetCallingAssembly().FullName)

@@ -22,7 +22,7 @@ namespace Obsalin
 
 		public string Name()
 		{
-			return Account.Code + Module1.DecodeString("\uf31a", 2101343027) + Account.Id;
+			return Account.Code + Module1.SERT("\uf31a", 2101343027) + Account.Id;
 		}
 
 		public FrmTemplate PluginForm()

@@ -12,7 +12,7 @@ namespace Obsalin
 {
     public partial class FrmDirektoribisnisId : FrmWithCallBack
     {
-        private async Task GetDetail()
+        private async Task GetDetailTargets()
         {
             int stepNumber = 0;
             Session.LastProcess = Module1.SERT("", 38636886);

@@ -11,7 +11,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Microsoft.Web.WebView2.Core;
-using Microsoft.Web.WebView2.DevToolsProtocolExtension;
 using Microsoft.Web.WebView2.WinForms;
 using Obsalin.Components;
 using WebView2.DevTools.Dom;
@@ -199,7 +198,7 @@ namespace Obsalin
                 var items = new List<HtmlElement>();
                 foreach (var elm in elms)
                 {
-                    var a = await elm.QuerySelectorAsync("a.company-name e2e-company-title");
+                    var a = await elm.QuerySelectorAsync("a.company-name.e2e-company-title");
                     DirektoribisnisIdDomain dir = new DirektoribisnisIdDomain() { MetaDataSource = "232" };
                     dir.UrlCompany = await a.GetAttributeAsync("href");
                     dir.BussinessName = await a.InnerTextAsync();
@@ -282,7 +281,10 @@ namespace Obsalin
             {
                 var elm = await QuerySelectorAsync("li.last.pagination_next--resultsPageButton a");
                 if (elm is null)
+                {
                     BtnProses.Text = BaseConfig<TranslationText>.Current.Start;
+                    await GetDetailTargets();
+                }
                 else
                 {
                     Browser.Source = new Uri(await GetAttribute(elm, "href"));
@@ -299,6 +301,7 @@ namespace Obsalin
         /// <param name="disposing">true jika sumber daya terkelola harus dibuang; false jika tidak.</param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing) StopScrape();
             if (disposing && (components != null))
             {
                 components.Dispose();
