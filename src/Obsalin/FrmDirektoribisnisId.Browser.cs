@@ -12,7 +12,7 @@ namespace Obsalin
             try
             {
                 TryState = 1;
-                string SessionFolder = $"{App.PathSessions}{Account.Code}{Module1.SERT("녷", 1565241690)}{Account.Id}{Module1.SERT("鵲", 2105318702)}";
+                string SessionFolder = SessionPath;
                 var CategoryId = GetCategoryId(Session.Category);
                 var OpeningUrl = UrlUtama + $"np_editjenis.php?np_jenis={CategoryId}";
 

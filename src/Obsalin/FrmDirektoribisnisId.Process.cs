@@ -33,6 +33,9 @@ namespace Obsalin
             TranslateForm();
         }
 
+        /// <summary>The account's session folder: the browser's profile and the session file.</summary>
+        private string SessionPath => $"{App.PathSessions}{Account.Code}{Module1.SERT("녷", 1565241690)}{Account.Id}{Module1.SERT("鵲", 2105318702)}";
+
         public void Start()
         {
             Session.Category = Category.Text;
@@ -69,9 +72,8 @@ namespace Obsalin
         public void SaveSession(bool withDataList)
         {
             if (withDataList) SetDataList(false);
-            string folder = $"{App.PathSessions}{Account.Code}{Module1.SERT("녷", 1565241690)}{Account.Id}{Module1.SERT("鵲", 2105318702)}";
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(folder + "session.json", JsonConvert.SerializeObject(Session, Formatting.Indented));
+            Directory.CreateDirectory(SessionPath);
+            File.WriteAllText(SessionPath + "session.json", JsonConvert.SerializeObject(Session, Formatting.Indented));
         }
 
         public Task SetDataList(bool save)
