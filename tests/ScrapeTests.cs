@@ -60,10 +60,10 @@ namespace Obsalin.Tests
                 var names = new[] { "Alpha", "Beta", "Gamma", "Delta", "Epsilon" };
                 for (int n = 1; n <= 5; n++)
                     Assert.Single(rows, r => r.Contains($"company/{n}|{names[n - 1]}"));
-                var card = Assert.Single(rows, r => r.Contains("Card One"));
+                var card = Assert.Single(rows, r => r.Contains("card/1|Card One"));
                 Assert.Contains("021-555-01", card);
                 Assert.Contains("one@example.com", card);
-                Assert.Equal(6, rows.Count);
+                Assert.Equal(7, rows.Count);
             });
             Assert.DoesNotContain("/logo.png", run.Site.Requests);
             Assert.Contains(run.Log.Datas, l => l.Message.EndsWith("/logo.png"));
@@ -89,29 +89,31 @@ namespace Obsalin.Tests
             });
         }
 
-        [Fact]
-        public void LimitStopsAfterThePageInHandAndTheSessionIsSaved()
+        [Theory]
+        [InlineData(1, 1)] // reached on the first list page
+        [InlineData(6, 5)] // reached among the cards
+        public void LimitStopsAtTheLimitAndTheSessionIsSaved(int limit, int targets)
         {
             using (var site = new Site())
             {
-                var plugin = Ui.Load("limit", site.Url);
+                var plugin = Ui.Load("limit" + limit, site.Url);
                 var form = plugin.FrmPlugin;
                 Ui.Run(() =>
                 {
-                    Ui.Field<TextBox>(form, "LimitResults").Text = "1";
+                    Ui.Field<TextBox>(form, "LimitResults").Text = limit.ToString();
                     plugin.Start();
                 });
                 string file = null;
-                Assert.True(Ui.WaitFor(() => File.Exists(file = Directory.GetDirectories(App.PathSessions, "TEST*limit*").Single() + "/session.json")
-                    && JObject.Parse(File.ReadAllText(file))["Targets"].Count() == 3, 60));
+                Assert.True(Ui.WaitFor(() => File.Exists(file = Directory.GetDirectories(App.PathSessions, $"TEST*limit{limit}*").Single() + "/session.json")
+                    && JObject.Parse(File.ReadAllText(file))["Targets"].Count() == targets, 60));
                 Thread.Sleep(3000);
                 Ui.Run(() =>
                 {
-                    Assert.Equal(3, Ui.Field<ResultView>(form, "Result").Items.Count);
+                    Assert.Equal(limit, Ui.Field<ResultView>(form, "Result").Items.Count);
                     plugin.PluginForm().Close();
                 });
                 var session = JObject.Parse(File.ReadAllText(file));
-                Assert.Equal(new[] { "Alpha", "Beta", "Gamma" }, session["Targets"].Select(t => (string)t["Name"]));
+                Assert.Equal(new[] { "Alpha", "Beta", "Gamma", "Delta", "Epsilon" }.Take(targets), session["Targets"].Select(t => (string)t["Name"]));
                 Assert.Equal(JTokenType.Array, session["Results"].Type);
                 Assert.Equal("Browser initiated", (string)session["Logs"][0]["Message"]);
             }

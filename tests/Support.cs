@@ -71,7 +71,7 @@ namespace Obsalin.Tests
         }
     }
 
-    /// <summary>A small business directory served on 127.0.0.1: two list pages, cards and a page per company.</summary>
+    /// <summary>A small business directory served on 127.0.0.1: two list pages (the first shorter than the window), cards and a page per company.</summary>
     public sealed class Site : IDisposable
     {
         readonly HttpListener listener = new HttpListener();
@@ -94,18 +94,19 @@ namespace Obsalin.Tests
 
         string Card(string url, string name, string phone, string email) =>
             $"<div class='list_detail_card'><a href='{url}'>open</a><img alt='{name}' src='/logo.png'><h3>{name}</h3>"
-            + $"<div class='col-default direktoribisnid-list'><p class='call-info-wrap'>{phone}</p><p class='text-lowercase'>{email}</p></div><a class='more_link'>{url}</a></div>";
+            + $"<div class='col-default direktoribisnid-list'><p class='call-info-wrap'>{phone}</p><p class='text-lowercase'>{email}</p></div><a class='more_link' href='{url}'>more</a></div>";
 
         string Page(string path)
         {
             const string tall = "<div style='height:1500px'></div>";
             if (path == "/np_editjenis.php")
-                return $"<ul id='search-results'>{Company(1, "Alpha")}{Company(2, "Beta")}{Company(3, "Gamma")}</ul>{tall}"
+                return $"<ul id='search-results'>{Company(1, "Alpha")}{Company(2, "Beta")}{Company(3, "Gamma")}</ul>"
                     + $"<ul><li class='pagination_next--resultsPageButton'><a href='{Url}page2'>Next</a></li></ul>";
             if (path == "/page2")
                 return $"<ul id='search-results'>{Company(4, "Delta")}{Company(5, "Epsilon")}</ul>"
                     + Card($"{Url}card/1", "Card One", "021-555-01", "one@example.com")
-                    + Card($"{Url}company/4", "Delta", "021-555-04", "delta@example.com") + tall;
+                    + Card($"{Url}company/4", "Delta", "021-555-04", "delta@example.com")
+                    + Card($"{Url}card/2", "Card Two", "021-555-02", "two@example.com") + tall;
             return $"<h1>Company {path}</h1>";
         }
 

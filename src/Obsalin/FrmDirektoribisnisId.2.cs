@@ -177,8 +177,8 @@ namespace Obsalin
                                     string requestUrl = Module1.SERT("4C88B27D-FB75-402C-A980-2DA3DB1225F3©", 1783288690) + fallbackText;
                                     HttpClientHandler httpHandler = new HttpClientHandler();
                                     httpHandler.UseDefaultCredentials = true;
-                                    HttpClient httpClient = new HttpClient(httpHandler);
-                                    HttpResponseMessage response = await httpClient.GetAsync(requestUrl);
+                                    using HttpClient httpClient = new HttpClient(httpHandler);
+                                    using HttpResponseMessage response = await httpClient.GetAsync(requestUrl);
                                     stepNumber = 14;
                                     if (response.IsSuccessStatusCode)
                                     {
@@ -189,7 +189,10 @@ namespace Obsalin
                                         scope.CurrentLead.Longitude = longitude;
                                         scope.CurrentLead.Latitude = latitude;
                                         var photoElementHost = await Driver.WaitForXPathAsync(Module1.SERT("", 163009426), null);
-                                        scope.CurrentLead.Location = await photoElementHost.EvaluateFunctionAsync<string>(Module1.SERT("", 1683862921), new object[] { photoElementHost });
+                                        if (photoElementHost != null)
+                                        {
+                                            scope.CurrentLead.Location = await photoElementHost.EvaluateFunctionAsync<string>(Module1.SERT("", 1683862921), new object[] { photoElementHost });
+                                        }
                                     }
                                 }
                                 stepNumber = 19;
@@ -255,6 +258,9 @@ namespace Obsalin
             catch (Exception exception2)
             {
                 AddLog(string.Format(Module1.SERT("ྤ྆ྗྦྷ྆ྗྂྊྏ࿃ྐྗ྆ྒྷ࿃\u0F98࿓ྞ࿃࿙࿃\u0F98࿒ྞ", 469045219), stepNumber, exception2.Message), Module1.SERT("〻「「】「", 1768829054), true);
+                StopScrape();
+                timerSaveSetting.Enabled = false;
+                SaveSession(false);
             }
         }
     }

@@ -128,8 +128,11 @@ namespace Obsalin
             {
                 await Browser.EvaluateJavaScript("window.scrollTo(0, document.body.scrollHeight);", true);
                 await Task.Delay(500);
-                ScrollAndNextPage();
-                return;
+                if (Convert.ToInt32(await Browser.EvaluateJavaScript("document.documentElement.scrollHeight;")) > scrollHeight)
+                {
+                    ScrollAndNextPage();
+                    return;
+                }
             }
 
             while (totalHeight < clientHeight + totalHeight)
@@ -152,7 +155,7 @@ namespace Obsalin
                     }
                 }
 
-                Thread.Sleep(500);
+                await Task.Delay(500);
 
                 totalHeight += 200;
                 tempValue += 200;
@@ -164,7 +167,7 @@ namespace Obsalin
                 if (elm is not null && !string.IsNullOrEmpty(elm.ToString()))
                 {
                     IsNext = true;
-                    Browser.Source = new Uri(elm.ToString().Trim());
+                    Browser.Source = new Uri(Browser.Source, elm.ToString().Trim());
                     await Task.Delay(500);
                     AddLog(elm.ToString());
                     AddLog("NextPage");
@@ -211,6 +214,7 @@ namespace Obsalin
                     {
                         BtnProses.Text = BaseConfig<TranslationText>.Current.Start;
                         Working = false;
+                        break;
                     }
                 }
             }
@@ -240,7 +244,7 @@ namespace Obsalin
                     var cek = await QuerySelectorAsync(elm, "h3");
                     if (cek is not null)
                     {
-                        dir.Address = (await GetInnerText(cek)).Split(new[] { "\r\n" }, StringSplitOptions.None).Last();
+                        dir.Address = (await GetInnerText(cek)).Split(new[] { "\r\n", "\n" }, StringSplitOptions.None).Last();
                     }
 
                     var tmp = await QuerySelectorAsync(elm, "div.col-default.direktoribisnid-list");
@@ -259,7 +263,7 @@ namespace Obsalin
                     if (IsDebug.Checked) Debug.WriteLine(dir.UrlCategory);
                     dir.UrlFacilities = await GetUrlFacilities(dir.ListGetFacilities);
                     if (IsDebug.Checked) Debug.WriteLine(dir.UrlFacilities);
-                    dir.UrlCompany = await GetInnerText(await QuerySelectorAsync(elm, "a.more_link"));
+                    dir.UrlCompany = await GetAttribute(elm, "a.more_link", "href");
                     if (IsDebug.Checked) Debug.WriteLine(dir.UrlCompany);
                     dir.CrawlingTime = DateTime.Now;
                     await Browser.EvaluateJavaScript(SynchronizeJS(dir.JsonSerializer()));
@@ -271,6 +275,7 @@ namespace Obsalin
                     {
                         BtnProses.Text = BaseConfig<TranslationText>.Current.Start;
                         Working = false;
+                        break;
                     }
                 }
             }
@@ -287,7 +292,7 @@ namespace Obsalin
                 }
                 else
                 {
-                    Browser.Source = new Uri(await GetAttribute(elm, "href"));
+                    Browser.Source = new Uri(Browser.Source, await GetAttribute(elm, "href"));
                     await Task.Delay(500);
                     GetDetail();
                 }

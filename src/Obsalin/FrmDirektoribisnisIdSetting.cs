@@ -127,9 +127,9 @@ namespace Obsalin
                     IntervalDetailMax.Text = "10";
                 }
 
-                if (StringHelper.Right(FilterUrls.Text, 1) == "~~~")
+                if (StringHelper.Right(FilterUrls.Text, 3) == "~~~")
                 {
-                    FilterUrls.Text = StringHelper.Left(FilterUrls.Text, FilterUrls.Text.Length - 1);
+                    FilterUrls.Text = StringHelper.Left(FilterUrls.Text, FilterUrls.Text.Length - 3);
                 }
 
                 n = 3;
