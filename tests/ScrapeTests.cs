@@ -105,7 +105,7 @@ namespace Obsalin.Tests
                 });
                 string file = null;
                 Assert.True(Ui.WaitFor(() => File.Exists(file = Directory.GetDirectories(App.PathSessions, $"TEST*limit{limit}*").Single() + "/session.json")
-                    && JObject.Parse(File.ReadAllText(file))["Targets"].Count() == targets, 60));
+                    && JObject.Parse(File.ReadAllText(file))["Targets"].Count() == targets && Ui.Field<ResultView>(form, "Result").Items.Count >= limit, 60));
                 Thread.Sleep(3000);
                 Ui.Run(() =>
                 {

@@ -87,7 +87,8 @@ namespace Obsalin.Tests
             Url = $"http://127.0.0.1:{port}/";
             listener.Prefixes.Add(Url);
             listener.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
+            // No thread of its own: Mono can crash at unload aborting a thread that waits in GetContext.
+            listener.BeginGetContext(Serve, null);
         }
 
         string Company(int n, string name) => $"<li><a class='company-name e2e-company-title' href='{Url}company/{n}'>{name}</a></li>";
@@ -110,23 +111,21 @@ namespace Obsalin.Tests
             return $"<h1>Company {path}</h1>";
         }
 
-        void Serve()
+        void Serve(IAsyncResult result)
         {
-            while (listener.IsListening)
+            try
             {
-                try
-                {
-                    var context = listener.GetContext();
-                    string path = context.Request.Url.AbsolutePath;
-                    lock (Requests) Requests.Add(path);
-                    var body = Encoding.UTF8.GetBytes($"<!DOCTYPE html><html><body><img src='/logo.png'>{Page(path)}</body></html>");
-                    context.Response.ContentType = "text/html";
-                    context.Response.OutputStream.Write(body, 0, body.Length);
-                    context.Response.Close();
-                }
-                catch (Exception)
-                {
-                }
+                var context = listener.EndGetContext(result);
+                listener.BeginGetContext(Serve, null);
+                string path = context.Request.Url.AbsolutePath;
+                lock (Requests) Requests.Add(path);
+                var body = Encoding.UTF8.GetBytes($"<!DOCTYPE html><html><body><img src='/logo.png'>{Page(path)}</body></html>");
+                context.Response.ContentType = "text/html";
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            }
+            catch (Exception)
+            {
             }
         }
 
