@@ -1,14 +1,3 @@
-using System.Diagnostics;
-
-
-
-
-
-
-
-
-
-
 namespace Obsalin
 {
   /// <summary>
@@ -17,74 +6,25 @@ namespace Obsalin
   /// </summary>
   public class OlxShowroomAddress
   {
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private string _pincode;
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private string _addressLine1;
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private string _addressLine2;
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private string _locality;
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private string _city;
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private string _state;
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private string _latitude;
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private string _longitude;
+    public string Pincode { get; set; }
 
-    public string Pincode
-    {
-      get => this._pincode;
-      set => this._pincode = value;
-    }
+    public string addressLine1 { get; set; }
 
-    public string addressLine1
-    {
-      get => this._addressLine1;
-      set => this._addressLine1 = value;
-    }
+    public string addressLine2 { get; set; }
 
-    public string addressLine2
-    {
-      get => this._addressLine2;
-      set => this._addressLine2 = value;
-    }
+    public string locality { get; set; }
 
-    public string locality
-    {
-      get => this._locality;
-      set => this._locality = value;
-    }
+    public string city { get; set; }
 
-    public string city
-    {
-      get => this._city;
-      set => this._city = value;
-    }
-
-    public string state
-    {
-      get => this._state;
-      set => this._state = value;
-    }
+    public string state { get; set; }
 
     /// <summary>
     /// Coordinates stay as strings, so nothing here parses them as numbers or checks their range;
     /// any text is kept as given.
     /// </summary>
-    public string latitude
-    {
-      get => this._latitude;
-      set => this._latitude = value;
-    }
+    public string latitude { get; set; }
 
-    public string longitude
-    {
-      get => this._longitude;
-      set => this._longitude = value;
-    }
+    public string longitude { get; set; }
 
     public OlxShowroomAddress()
     {

@@ -1,14 +1,3 @@
-using System.Diagnostics;
-
-
-
-
-
-
-
-
-
-
 namespace Obsalin
 {
   /// <summary>
@@ -17,38 +6,13 @@ namespace Obsalin
   /// </summary>
   public class OlxUserImages
   {
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private string _externalId;
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private int _height;
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private long _id;
-    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    private string _url;
+    public string external_id { get; set; }
 
-    public string external_id
-    {
-      get => this._externalId;
-      set => this._externalId = value;
-    }
+    public int height { get; set; }
 
-    public int height
-    {
-      get => this._height;
-      set => this._height = value;
-    }
+    public long id { get; set; }
 
-    public long id
-    {
-      get => this._id;
-      set => this._id = value;
-    }
-
-    public string url
-    {
-      get => this._url;
-      set => this._url = value;
-    }
+    public string url { get; set; }
 
     /// <summary>
     /// A public parameterless constructor lets serializers create an instance before setting its
