@@ -10,7 +10,7 @@ internal sealed class StringHasher
     {
       num = 2166136261U;
       for (int index = 0; index < s.Length; ++index)
-        num = ((uint) s[index] ^ num) * 16777619U;
+        num = (s[index] ^ num) * 16777619U;
     }
     return num;
   }

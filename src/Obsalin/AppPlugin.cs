@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using System.Windows.Forms;
 using Microsoft.CSharp.RuntimeBinder;
 
 namespace Obsalin

@@ -30,8 +30,8 @@ public class AppSettings
 	{
 		Username = "";
 		Password = "";
-		PhoneFormat = global::Module1.SERT("", 547281301);
-		FilterPhoneInitial = global::Module1.SERT("ᆢ", 1677660570);
+		PhoneFormat = Module1.SERT("", 547281301);
+		FilterPhoneInitial = Module1.SERT("ᆢ", 1677660570);
 		IsSaveOnlyHasPhone = false;
 		IntervalListMin = 1;
 		IntervalListMax = 5;
@@ -39,6 +39,6 @@ public class AppSettings
 		IntervalNextPageMax = 5;
 		IntervalDetailMin = 1;
 		IntervalDetailMax = 5;
-		FilterUrls = global::Module1.SERT("", 1539280778);
+		FilterUrls = Module1.SERT("", 1539280778);
 	}
 }

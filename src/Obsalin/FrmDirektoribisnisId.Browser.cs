@@ -12,7 +12,6 @@ namespace Obsalin
             try
             {
                 TryState = 1;
-                string SessionFolder = SessionPath;
                 var CategoryId = GetCategoryId(Session.Category);
                 var OpeningUrl = UrlUtama + $"np_editjenis.php?np_jenis={CategoryId}";
 
@@ -20,7 +19,7 @@ namespace Obsalin
                 ObsalinBrowserConfig config = new ObsalinBrowserConfig()
                 {
                     IsDefaultImageDetection = true,
-                    SessionFolder = SessionFolder,
+                    SessionFolder = SessionPath,
                     OpeningUrl = OpeningUrl,
                     AutoInitBrowser = false,
                     AutoInitDriver = false,
@@ -70,7 +69,7 @@ namespace Obsalin
                 }
 
                 TryState = 3;
-                var b = await Browser.InitBrowser();
+                await Browser.InitBrowser();
             }
             catch (Exception ex)
             {

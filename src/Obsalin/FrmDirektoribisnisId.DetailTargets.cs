@@ -88,21 +88,15 @@ namespace Obsalin
                             var postalHost = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("", 1208118400), true);
                             if (postalHost != null)
                             {
-                                string postalText = "";
-                                postalText = await postalHost.GetInnerTextAsync();
-                                string city = scope.CurrentLead.City;
-                                if (city == null)
-                                {
-                                    city = "";
-                                }
-                                string postalValue = StringHelper.GetBetween(postalText, city, Module1.SERT("鑡", 1584370765));
+                                string postalText = await postalHost.GetInnerTextAsync();
+                                string postalValue = postalText.GetBetween(scope.CurrentLead.City ?? "", Module1.SERT("鑡", 1584370765));
                                 scope.CurrentLead.Postal = postalValue.Replace(Module1.SERT("庉", 1495883433), "").Trim();
                             }
                             scope.CurrentLead.Country = Module1.SERT("", 1141345148);
                             scope.CurrentLead.Category = Session.Category;
                             stepNumber = 11;
-                            scope.CurrentLead.ExtId = global::Extensions.Split(detailText, Module1.SERT("뿜", 1818345457), StringSplitOptions.None).Last();
-                            Lead duplicateLead = Result.Datas.Where(new Func<Lead, bool>(scope.IsDuplicateLead)).FirstOrDefault();
+                            scope.CurrentLead.ExtId = detailText.Split(Module1.SERT("뿜", 1818345457), StringSplitOptions.None).Last();
+                            Lead duplicateLead = Result.Datas.FirstOrDefault(scope.IsDuplicateLead);
                             if (duplicateLead != null)
                             {
                                 AddLog(string.Format(Module1.SERT("3B\u2063;D\u206364\u2063c3\u206414\u20630C\u2063", 920393515), stepNumber, scope.CurrentLead.Url, BaseConfig<TranslationText>.Current.DuplicateData), Module1.SERT("魩魎魆魏", 725654304), true);
@@ -148,9 +142,9 @@ namespace Obsalin
                                 {
                                     string locationText = await locationHost.EvaluateFunctionAsync<string>(Module1.SERT("", 1170377306), new object[] { locationHost });
                                     scope.CurrentLead.Location = locationText;
-                                    locationText = StringHelper.GetBetween(locationText, Module1.SERT("", 978053257), Module1.SERT("\uF39F", 582415289));
-                                    scope.CurrentLead.Longitude = global::Extensions.Split(locationText, Module1.SERT("㺣", 326581903), StringSplitOptions.None).Last();
-                                    scope.CurrentLead.Latitude = global::Extensions.Split(locationText, Module1.SERT("굩", 1209511237), StringSplitOptions.None).First();
+                                    locationText = locationText.GetBetween(Module1.SERT("", 978053257), Module1.SERT("\uF39F", 582415289));
+                                    scope.CurrentLead.Longitude = locationText.Split(Module1.SERT("㺣", 326581903), StringSplitOptions.None).Last();
+                                    scope.CurrentLead.Latitude = locationText.Split(Module1.SERT("굩", 1209511237), StringSplitOptions.None).First();
                                 }
                                 stepNumber = 16;
                                 var websiteHost = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("", 365788455), true);
@@ -172,8 +166,8 @@ namespace Obsalin
                                     {
                                         fallbackText = await fallbackElement.EvaluateFunctionAsync<string>(Module1.SERT("", 337327841), new object[] { fallbackElement });
                                     }
-                                    fallbackText = global::Extensions.Split(fallbackText, Module1.SERT("麩", 1301454484), StringSplitOptions.None).LastOrDefault();
-                                    string urlSuffix = global::Extensions.Split(fallbackText, Module1.SERT("챠", 1907280971), StringSplitOptions.None).LastOrDefault();
+                                    fallbackText = fallbackText.Split(Module1.SERT("麩", 1301454484), StringSplitOptions.None).LastOrDefault();
+                                    string urlSuffix = fallbackText.Split(Module1.SERT("챠", 1907280971), StringSplitOptions.None).LastOrDefault();
                                     string requestUrl = Module1.SERT("4C88B27D-FB75-402C-A980-2DA3DB1225F3©", 1783288690) + fallbackText;
                                     HttpClientHandler httpHandler = new HttpClientHandler();
                                     httpHandler.UseDefaultCredentials = true;
@@ -183,9 +177,9 @@ namespace Obsalin
                                     if (response.IsSuccessStatusCode)
                                     {
                                         string contentText = await response.Content.ReadAsStringAsync();
-                                        string lookupText = StringHelper.GetBetween(contentText, urlSuffix + Module1.SERT("", 368473961), Module1.SERT("防", 934844015));
-                                        string latitude = global::Extensions.Split(lookupText, Module1.SERT("昁", 136406573), StringSplitOptions.None).FirstOrDefault();
-                                        string longitude = global::Extensions.Split(lookupText, Module1.SERT("훎", 1641600738), StringSplitOptions.None).LastOrDefault();
+                                        string lookupText = contentText.GetBetween(urlSuffix + Module1.SERT("", 368473961), Module1.SERT("防", 934844015));
+                                        string latitude = lookupText.Split(Module1.SERT("昁", 136406573), StringSplitOptions.None).FirstOrDefault();
+                                        string longitude = lookupText.Split(Module1.SERT("훎", 1641600738), StringSplitOptions.None).LastOrDefault();
                                         scope.CurrentLead.Longitude = longitude;
                                         scope.CurrentLead.Latitude = latitude;
                                         var photoElementHost = await Driver.WaitForXPathAsync(Module1.SERT("", 163009426), null);
@@ -255,9 +249,9 @@ namespace Obsalin
                 AddLog(completedMessage, Module1.SERT("칧칀칈칁", 1432800814), true);
                 ShowSuccessDialog(completedMessage, true);
             }
-            catch (Exception exception2)
+            catch (Exception ex)
             {
-                AddLog(string.Format(Module1.SERT("ྤ྆ྗྦྷ྆ྗྂྊྏ࿃ྐྗ྆ྒྷ࿃\u0F98࿓ྞ࿃࿙࿃\u0F98࿒ྞ", 469045219), stepNumber, exception2.Message), Module1.SERT("〻「「】「", 1768829054), true);
+                AddLog(string.Format(Module1.SERT("ྤ྆ྗྦྷ྆ྗྂྊྏ࿃ྐྗ྆ྒྷ࿃\u0F98࿓ྞ࿃࿙࿃\u0F98࿒ྞ", 469045219), stepNumber, ex.Message), Module1.SERT("〻「「】「", 1768829054), true);
                 StopScrape();
                 timerSaveSetting.Enabled = false;
                 SaveSession(false);

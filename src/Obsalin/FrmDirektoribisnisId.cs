@@ -1,16 +1,12 @@
-using Newtonsoft.Json;
 using Sunny.UI;
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
-using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.WinForms;
 using Obsalin.Components;
 using WebView2.DevTools.Dom;
@@ -23,7 +19,7 @@ namespace Obsalin
         {
             Invoke(new Action(() =>
             {
-                (this as FrmWithWaiting).ShowWaiting(inSecond);
+                base.ShowWaiting(inSecond);
             }));
         }
 
@@ -122,7 +118,7 @@ namespace Obsalin
             int scrollHeight = Convert.ToInt32(await Browser.EvaluateJavaScript("document.documentElement.scrollHeight;"));
             int tempValue = 0;
             int value = 100;
-            int totalHeight = Convert.ToInt32((float)200 + clientHeight);
+            int totalHeight = 200 + clientHeight;
 
             if (scrollHeight < totalHeight)
             {
@@ -144,14 +140,14 @@ namespace Obsalin
                 {
                     for (int i = 0; i <= 3; i++)
                     {
-                        await Browser.EvaluateJavaScript("window.scrollBy(0, " + 200 + ");", true);
+                        await Browser.EvaluateJavaScript("window.scrollBy(0, 200);", true);
                     }
                 }
                 else
                 {
                     for (int i = 0; i <= 5; i++)
                     {
-                        await Browser.EvaluateJavaScript("window.scrollBy(0, " + 200 + ");", true);
+                        await Browser.EvaluateJavaScript("window.scrollBy(0, 200);", true);
                     }
                 }
 
@@ -198,7 +194,6 @@ namespace Obsalin
             var elms = await Browser.CoreWebView2.QuerySelectorAllAsync("#search-results > li");
             if (elms is not null && elms.Length > 0)
             {
-                var items = new List<HtmlElement>();
                 foreach (var elm in elms)
                 {
                     var a = await elm.QuerySelectorAsync("a.company-name.e2e-company-title");
@@ -207,7 +202,7 @@ namespace Obsalin
                     dir.BussinessName = await a.InnerTextAsync();
                     if (IsDebug.Checked) Debug.WriteLine(dir.JsonSerializer());
                     ResultEntity.Insert(new AxData() { Url = dir.UrlCompany });
-                    bool s = await SaveToCore(dir);
+                    await SaveToCore(dir);
 
                     Result.AddData(dir);
                     if (Result.Items.Count >= Convert.ToInt32(LimitResults.Text))

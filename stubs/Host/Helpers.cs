@@ -56,7 +56,7 @@ namespace Obsalin
         {
             try
             {
-                return await context.WaitForXPathAsync(xpath, wait ? (int?)null : 0);
+                return await context.WaitForXPathAsync(xpath, wait ? null : 0);
             }
             catch
             {
